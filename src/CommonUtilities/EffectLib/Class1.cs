@@ -1,0 +1,9 @@
+namespace PelvaFen
+{
+	public class Class1
+	{
+		public Class1()
+		{
+		}
+	}
+}

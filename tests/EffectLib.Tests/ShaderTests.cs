@@ -1,0 +1,41 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace PelvaFen.Tests
+{
+    /// <summary>
+    /// Runs each effect's bytecode, as the built EffectLib.dll embeds it, with its properties
+    /// at the registers the effect's PixelShaderConstantCallback gives them (constants[n] is cn).
+    /// </summary>
+    public class ShaderTests
+    {
+        static float[] Pixel(string shader, float[] constants, params float[] rgba)
+        {
+            return Ps20.Load(shader).Run(0.5f, 0.5f, constants, (u, v) => rgba);
+        }
+
+        static void AssertColor(float[] expected, float[] actual)
+        {
+            Assert.True(expected.Zip(actual, (e, a) => Math.Abs(e - a) < 1e-4).All(near => near),
+                $"expected ({string.Join(", ", expected)}), got ({string.Join(", ", actual)})");
+        }
+
+        [Fact]
+        public void BrightnessEffect_AddsBrightnessThenScalesContrast()
+        {
+            var constants = new float[] { 0, 0, 0, 0.2f, 0.5f };
+            AssertColor(new[] { 0.35f, 0.8f, 1, 1 }, Pixel("Brightness", constants, 0.2f, 0.5f, 0.9f, 1));
+            AssertColor(new[] { 0.175f, 0.325f, 0.475f, 0.5f }, Pixel("Brightness", constants, 0.1f, 0.2f, 0.3f, 0.5f));
+        }
+
+        [Theory]
+        [InlineData(0f, 0f, new[] { 0.1f, 0.2f, 0.3f, 0.5f }, new[] { 0.1f, 0.2f, 0.3f, 0.5f })] // defaults
+        [InlineData(0.3f, -1f, new[] { 0.1f, 0.2f, 0.3f, 0.5f }, new[] { 0.25f, 0.25f, 0.25f, 0.5f })] // flat grey
+        [InlineData(0.3f, 0.5f, new[] { 0f, 0f, 0f, 0f }, new[] { 0f, 0f, 0f, 0f })] // transparent
+        public void BrightnessEffect_Rules(float brightness, float contrast, float[] input, float[] expected)
+        {
+            AssertColor(expected, Pixel("Brightness", new[] { 0, 0, 0, brightness, contrast }, input));
+        }
+    }
+}

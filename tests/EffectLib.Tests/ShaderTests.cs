@@ -37,5 +37,21 @@ namespace PelvaFen.Tests
         {
             AssertColor(expected, Pixel("Brightness", new[] { 0, 0, 0, brightness, contrast }, input));
         }
+
+        [Fact]
+        public void BrightnessSaturationEffect_AppliesBrightnessContrastThenSaturation()
+        {
+            var constants = new float[] { 0, 0, 0, 0.1f, 0.2f, -0.5f };
+            AssertColor(new[] { 0.78236f, 0.54236f, 0.42236f, 1 }, Pixel("BrightnessSaturation", constants, 0.8f, 0.4f, 0.2f, 1));
+            AssertColor(new[] { 0.181576f, 0.241576f, 0.301576f, 0.5f }, Pixel("BrightnessSaturation", constants, 0.1f, 0.2f, 0.3f, 0.5f));
+        }
+
+        [Theory]
+        [InlineData(0f, 0f, 0f, new[] { 0.1f, 0.2f, 0.3f, 0.5f }, new[] { 0.1f, 0.2f, 0.3f, 0.5f })] // defaults
+        [InlineData(0.1f, 0.2f, -1f, new[] { 0.8f, 0.4f, 0.2f, 1f }, new[] { 0.58472f, 0.58472f, 0.58472f, 1f })] // grey
+        public void BrightnessSaturationEffect_Rules(float brightness, float contrast, float saturation, float[] input, float[] expected)
+        {
+            AssertColor(expected, Pixel("BrightnessSaturation", new[] { 0, 0, 0, brightness, contrast, saturation }, input));
+        }
     }
 }

@@ -53,5 +53,23 @@ namespace PelvaFen.Tests
         {
             AssertColor(expected, Pixel("BrightnessSaturation", new[] { 0, 0, 0, brightness, contrast, saturation }, input));
         }
+
+        [Fact]
+        public void SaturationEffect_TurnsHueThenScalesSaturation()
+        {
+            AssertColor(new[] { 0, 0.87822f, 0.27822f, 1 }, Pixel("Saturation", new float[] { 0, 0, 0, 120, 0.5f }, 0.8f, 0.4f, 0.2f, 1));
+        }
+
+        [Theory]
+        [InlineData(120f, 0f, new[] { 1f, 0f, 0f, 1f }, new[] { 0f, 1f, 0f, 1f })] // red turns green
+        [InlineData(-240f, 0f, new[] { 1f, 0f, 0f, 1f }, new[] { 0f, 1f, 0f, 1f })] // any angle
+        [InlineData(0f, -1f, new[] { 0.8f, 0.4f, 0.2f, 1f }, new[] { 0.4706f, 0.4706f, 0.4706f, 1f })] // greyscale
+        [InlineData(0f, 0f, new[] { 0.1f, 0.2f, 0.3f, 0.5f }, new[] { 0.1f, 0.2f, 0.3f, 0.5f })] // defaults
+        [InlineData(60f, 0.5f, new[] { 0.4f, 0.2f, 0.1f, 0.5f }, new[] { 0.23812667f, 0.38812667f, 0f, 0.5f })] // alpha kept
+        [InlineData(60f, 0.5f, new[] { 0f, 0f, 0f, 0f }, new[] { 0f, 0f, 0f, 0f })] // transparent
+        public void SaturationEffect_Rules(float hue, float saturation, float[] input, float[] expected)
+        {
+            AssertColor(expected, Pixel("Saturation", new[] { 0, 0, 0, hue, saturation }, input));
+        }
     }
 }

@@ -71,5 +71,63 @@ namespace PelvaFen.Tests
         {
             AssertColor(expected, Pixel("Saturation", new[] { 0, 0, 0, hue, saturation }, input));
         }
+
+        /// <summary>Runs RectBlur on every pixel of a grey image, sampled at the nearest texel with edges clamped.</summary>
+        static float[,] RectBlur(float[,] image, params float[] constants)
+        {
+            var shader = Ps20.Load("RectBlur");
+            int height = image.GetLength(0), width = image.GetLength(1);
+            var result = new float[height, width];
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    float[] color = shader.Run((x + 0.5f) / width, (y + 0.5f) / height, constants, (u, v) =>
+                        Enumerable.Repeat(image[Math.Clamp((int)MathF.Floor(v * height), 0, height - 1),
+                            Math.Clamp((int)MathF.Floor(u * width), 0, width - 1)], 4).ToArray());
+                    Assert.All(color, channel => Assert.Equal(color[0], channel));
+                    result[y, x] = color[0];
+                }
+            return result;
+        }
+
+        static float[,] BrightDot()
+        {
+            var image = new float[5, 5];
+            image[2, 2] = 1;
+            return image;
+        }
+
+        [Fact]
+        public void RectBlurEffect_SpreadsAPixelWithTheKernelsWeightsInsideTheRectangle()
+        {
+            // one pixel is 0.2 wide; the rectangle's edges fall on the centres of pixels 1 and 3
+            var expected = new float[,]
+            {
+                { 0, 0, 0, 0, 0 },
+                { 0, 1 / 16f, 2 / 16f, 1 / 16f, 0 },
+                { 0, 2 / 16f, 4 / 16f, 2 / 16f, 0 },
+                { 0, 1 / 16f, 2 / 16f, 1 / 16f, 0 },
+                { 0, 0, 0, 0, 0 },
+            };
+            Assert.Equal(expected, RectBlur(BrightDot(), 0.2f, 0.2f, 0, 0.3f, 0.7f, 0.3f, 0.7f));
+        }
+
+        [Fact]
+        public void RectBlurEffect_Rules()
+        {
+            // outside the rectangle, here the centre pixel alone, a pixel keeps its colour on every side
+            var centre = new float[5, 5];
+            centre[2, 2] = 4 / 16f;
+            Assert.Equal(centre, RectBlur(BrightDot(), 0.2f, 0.2f, 0, 0.5f, 0.5f, 0.5f, 0.5f));
+
+            // an even colour stays even, to the image's clamped edges
+            var even = new float[3, 3];
+            for (int n = 0; n < 9; n++)
+                even[n / 3, n % 3] = 0.6f;
+            Assert.All(RectBlur(even, 1 / 3f, 1 / 3f, 0, 0, 1, 0, 1).Cast<float>(), color => Assert.Equal(0.6f, color, 5));
+
+            // the defaults, an empty rectangle, change nothing
+            Assert.Equal(BrightDot(), RectBlur(BrightDot(), 0, 0, 0, 0, 0, 0, 0));
+        }
     }
 }
